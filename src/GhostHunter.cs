@@ -419,7 +419,15 @@ public class GhostHunter : MonoBehaviour {
 
 	public void GetSpooked ()
 	{
+		state = State.SPOOKED;
+		agent.Stop();
+		spookTimer = 0;
 
+		if (!grabbed)
+		{
+			anim.SetBool("Spooked", true);
+			anim.SetBool("Shooting", false);
+		}
 	}
 
 	public void DoFootStepSound ()

@@ -61,6 +61,7 @@ public class Menu : MonoBehaviour {
 
 	public void PlayGame ()
 	{
+		LoadLevel(0);
 	}
 
 	public void LoadLevel (int level)
