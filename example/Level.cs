@@ -20,6 +20,8 @@ public static class Level
 	{
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.size = new Vector3(size, size, size);
+		// Standing on the ground: the object's position is at its feet.
+		box.center = new Vector3(0, size / 2, 0);
 		box.isTrigger = trigger;
 		return box;
 	}

@@ -224,6 +224,7 @@ public class GhostMovement : MonoBehaviour {
 			yield return 0;
 		}
 
+		rigidbody.MovePosition(endPosition);
 		phasingThroughWall = false;
 	}
 

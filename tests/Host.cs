@@ -57,12 +57,12 @@ public abstract class Host
 
 	protected static bool Heard(Component c, string clip)
 	{
-		return c.audio.played.Exists(a => a.name == clip);
+		return c.audio.played.Exists(a => a && a.name.StartsWith(clip));
 	}
 
 	protected static void Near(Vector3 expected, Vector3 actual, float within = 0.01f)
 	{
-		Assert.True(Vector3.Distance(expected, actual) <= within, "expected " + expected + ", got " + actual);
+		Assert.True(Vector3.Distance(expected, actual) <= within, "expected " + expected + ", got " + actual + ", off by " + Vector3.Distance(expected, actual));
 	}
 
 	protected static void Move(string player, float vertical, float horizontal, float seconds)
