@@ -123,8 +123,7 @@ namespace UnityEngine
 	{
 		Dictionary<string, object> values = new Dictionary<string, object>();
 		internal Dictionary<string, double> triggered = new Dictionary<string, double>();
-		List<string[]> events = new List<string[]>();
-		List<float> eventTimes = new List<float>();
+		List<(string parameter, float seconds, string function)> events = new List<(string, float, string)>();
 
 		public void SetBool(string name, bool value)
 		{
@@ -166,18 +165,14 @@ namespace UnityEngine
 		// the function is sent to this object that many seconds later, as a clip's event would be.
 		public void AddEvent(string parameter, float seconds, string function)
 		{
-			events.Add(new[] { parameter, function });
-			eventTimes.Add(seconds);
+			events.Add((parameter, seconds, function));
 		}
 
 		void Fire(string parameter)
 		{
-			for (int i = 0; i < events.Count; i++)
-			{
-				string function = events[i][1];
-				if (events[i][0] == parameter)
-					Engine.After(this, eventTimes[i], () => gameObject.SendMessage(function));
-			}
+			foreach (var e in events)
+				if (e.parameter == parameter)
+					Engine.After(this, e.seconds, () => gameObject.SendMessage(e.function));
 		}
 
 		internal override void OnClone()

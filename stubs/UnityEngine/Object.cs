@@ -335,7 +335,7 @@ namespace UnityEngine
 
 		public void CancelInvoke()
 		{
-			Engine.timers.RemoveAll(t => t.owner == this && t.method != null);
+			Engine.timers.RemoveAll(t => t.owner == this);
 		}
 
 		public void StartCoroutine(IEnumerator routine)

@@ -173,10 +173,11 @@ namespace UnityEngine
 			foreach (Rigidbody body in Engine.All<Rigidbody>())
 				body.transform.position += body.velocity * deltaTime;
 			List<BoxCollider> boxes = Engine.All<BoxCollider>().FindAll(b => b.enabled);
+			List<Rigidbody> bodies = boxes.ConvertAll(b => b.GetComponentInParent<Rigidbody>());
 			List<BoxCollider[]> now = new List<BoxCollider[]>();
 			for (int i = 0; i < boxes.Count; i++)
 				for (int j = i + 1; j < boxes.Count; j++)
-					if (Touch(boxes[i], boxes[j]))
+					if (boxes[i].gameObject != boxes[j].gameObject && (bodies[i] != null || bodies[j] != null) && bodies[i] != bodies[j] && boxes[i].Overlaps(boxes[j]))
 						now.Add(new[] { boxes[i], boxes[j] });
 			foreach (BoxCollider[] pair in contacts)
 				if (!now.Exists(p => p[0] == pair[0] && p[1] == pair[1]) && Live(pair) && (pair[0].isTrigger || pair[1].isTrigger))
@@ -190,12 +191,6 @@ namespace UnityEngine
 					Tell(pair, "OnCollisionEnter", true);
 			}
 			contacts = now;
-		}
-
-		static bool Touch(BoxCollider a, BoxCollider b)
-		{
-			Rigidbody ra = a.GetComponentInParent<Rigidbody>(), rb = b.GetComponentInParent<Rigidbody>();
-			return a.gameObject != b.gameObject && (ra != null || rb != null) && ra != rb && a.Overlaps(b);
 		}
 
 		static bool Live(BoxCollider[] pair)
