@@ -100,7 +100,7 @@ public static class Level
 	}
 
 	/// <summary>
-	/// The zombie; its model's Attack clip sends AttackHitFrame 0.3 s in.
+	/// The zombie; its model's Attack clip sends AttackHitFrame 0.3 s in and PostAttackSound 0.9 s in.
 	/// </summary>
 	public static ZombieMovement Zombie(Vector3 position)
 	{
@@ -112,6 +112,7 @@ public static class Level
 		GameObject model = Make("zombieModel", position, parent: go.transform);
 		zombie.anim = model.AddComponent<Animator>();
 		zombie.anim.AddEvent("Attack", 0.3f, "AttackHitFrame");
+		zombie.anim.AddEvent("Attack", 0.9f, "PostAttackSound");
 		model.AddComponent<ZombieAnimator>();
 		zombie.bodyRenderer = Skin(Make("body", position, parent: model.transform), "zombieBody");
 		zombie.clothingRenderer = Skin(Make("clothing", position, parent: model.transform), "zombieClothing");
@@ -134,6 +135,7 @@ public static class Level
 	public static Guard Guard(Vector3 position, params Vector3[] waypoints)
 	{
 		GameObject go = Make("Guard", position, "Guard");
+		go.AddComponent<Rigidbody>();
 		Box(go, 0.8f, false);
 		go.AddComponent<NavMeshAgent>();
 		go.AddComponent<AudioSource>();

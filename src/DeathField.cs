@@ -56,6 +56,7 @@ public class DeathField : MonoBehaviour
 	
 	void Activate( bool useDelay = true )
 	{
+		CancelInvoke();
 		activated = true;
 		// Only a field that starts on waits before coming back, leaving a gap after the switch is
 		// released.
@@ -74,6 +75,7 @@ public class DeathField : MonoBehaviour
 	
 	void Deactivate( bool useDelay = true )
 	{
+		CancelInvoke();
 		activated = false;
 		// Only a field that starts off lingers before switching off.
 		if ( !startsActivated && useDelay )

@@ -19,4 +19,8 @@ public class ZombieAnimator : MonoBehaviour {
 	public void Footstep(){
 		zombie.DoFootstepSound();
 	}
+
+	public void PostAttackSound(){
+		zombie.PostAttackSound();
+	}
 }

@@ -154,6 +154,7 @@ public class ZombieMovement : MonoBehaviour
                             if (hit.transform.GetComponent<Guard>()){
                                 targetedGuard = g;
                                 AttackGuard();
+                                break;
                             }
                         }
                     }
@@ -167,6 +168,7 @@ public class ZombieMovement : MonoBehaviour
                             if (hit.transform.GetComponent<Scientist>()) {
                                 targetedScientist = g;
                                 AttackGuard();
+                                break;
                             }
                         }
                     }
@@ -180,6 +182,7 @@ public class ZombieMovement : MonoBehaviour
                             if (hit.transform.GetComponent<GhostHunter>()) {
                                 targetedGhostHunter = g;
                                 AttackGuard();
+                                break;
                             }
                         }
                     }
@@ -226,7 +229,7 @@ public class ZombieMovement : MonoBehaviour
         }
     }
 
-    void PostAttackSound(){
+    public void PostAttackSound(){
         if (postAttackZombieMoan){
             audio.PlayOneShot(postAttackZombieMoan);
         }

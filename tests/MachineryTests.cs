@@ -226,7 +226,12 @@ public class MachineryTests : Host
 	public void J20_Doors()
 	{
 		Door door = null;
-		Play(() => Level.Switch(Vector3.zero, 0, (door = Level.Door(Way * 2)).gameObject));
+		Guard guard = null;
+		Play(() =>
+		{
+			Level.Switch(Vector3.zero, 0, (door = Level.Door(Way * 2)).gameObject, Level.Door(Away).gameObject);
+			guard = Level.Guard(Away, Away);
+		});
 		Animation doorAnimation = door.GetComponent<Animation>();
 		Assert.True(doorAnimation.IsPlaying("doorOpen") && Heard(door, "doorOpen"));
 		Assert.Equal(door.unlockedTexture, Shown(door));
@@ -234,9 +239,9 @@ public class MachineryTests : Host
 		Assert.Equal(door.lockedTexture, Shown(door));
 		Assert.True(Heard(door, "doorClose") && doorAnimation.IsPlaying("doorOpen"));
 		Engine.Run(0.8f);
-		Assert.True(doorAnimation.IsPlaying("doorClose") && zombie);
+		Assert.True(doorAnimation.IsPlaying("doorClose") && zombie && guard);
 		Engine.Run(0.1f);
-		Assert.False(zombie);
+		Assert.False(zombie || guard);
 		Assert.Equal("Dead", Title());
 	}
 
@@ -262,18 +267,21 @@ public class MachineryTests : Host
 	public void J21_DeathField()
 	{
 		DeathField field = null;
+		Guard guard = null;
 		Play(() =>
 		{
 			field = Machine<DeathField>(Way * 2, 1.5f, true);
 			Level.Skin(field.gameObject, "field");
 			field.zapSound = new AudioClip("zap");
 			ghost.transform.position = Way * 2;
+			Machine<DeathField>(Away, 1.5f, true);
+			guard = Level.Guard(Away + new Vector3(0, 0, 1.3f), Away);
 		});
 		Engine.Run(0.2f);
 		Assert.False(Heard(field, "zap"));
 		Move("Zombie", 1, 0, 0.4f);
 		Assert.True(Heard(field, "zap"));
-		Assert.False(zombie);
+		Assert.False(zombie || guard);
 		Assert.True(ghost);
 		Assert.Equal("Dead", Title());
 	}
@@ -294,6 +302,10 @@ public class MachineryTests : Host
 		});
 		Assert.Equal(!startsOn, field.collider.enabled && field.renderer.enabled);
 		crate.position = Away;
+		Engine.Run(0.5f);
+		crate.position = new Vector3(50, 0, 0);
+		Engine.Run(0.1f);
+		crate.position = Away;
 		Engine.Run(0.9f);
 		Assert.Equal(!startsOn, field.collider.enabled);
 		Engine.Run(0.2f);
@@ -304,10 +316,15 @@ public class MachineryTests : Host
 	public void J22_DeathGas()
 	{
 		DeathGas gas = null;
-		Play(() => Crate((gas = Machine<DeathGas>(Vector3.zero, 2, true)).gameObject));
+		Guard guard = null;
+		Play(() =>
+		{
+			Crate((gas = Machine<DeathGas>(Vector3.zero, 2, true)).gameObject, Machine<DeathGas>(Away, 2, true).gameObject);
+			guard = Level.Guard(Away, Away);
+		});
 		Engine.Step(0.02f);
 		Assert.True(gas.GetComponentInChildren<ParticleSystem>().isPlaying);
-		Assert.False(zombie);
+		Assert.False(zombie || guard);
 		Assert.Equal("Dead", Title());
 	}
 

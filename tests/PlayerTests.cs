@@ -96,8 +96,12 @@ public class PlayerTests : Host
 	[Fact]
 	public void J12_ZombieAttack()
 	{
-		Guard guard = null;
-		Play(() => (guard = Level.Guard(new Vector3(1.5f, 0, 0), new Vector3(1.5f, 0, 0))).alertRange = 1);
+		Guard guard = null, other = null;
+		Play(() =>
+		{
+			(guard = Level.Guard(new Vector3(1.5f, 0, 0), new Vector3(1.5f, 0, 0))).alertRange = 1;
+			(other = Level.Guard(new Vector3(-1.5f, 0, 0), new Vector3(-1.5f, 0, 0))).alertRange = 1;
+		});
 		Assert.True(Heard(guard, "guardGrabbed") && Heard(zombie, "seeTargetMoan"));
 		Assert.True(zombie.anim.GetCurrentAnimatorStateInfo(0).IsName("Attack"));
 		Move("Zombie", 0, -1, 0.26f);
@@ -108,11 +112,12 @@ public class PlayerTests : Host
 		Engine.Run(0.48f);
 		Assert.True(guard);
 		Engine.Run(0.06f);
-		Assert.False(guard);
+		Assert.True(!guard && other && !Heard(zombie, "postAttackMoan"));
 		Assert.NotNull(GameObject.Find("guardGibs(Clone)"));
 		Vector3 before = zombie.transform.position;
 		Move("Zombie", 1, 0, 0.2f);
 		Near(before + Way, zombie.transform.position);
+		Assert.True(Heard(zombie, "postAttackMoan"));
 	}
 
 	[Fact]
@@ -243,7 +248,7 @@ public class PlayerTests : Host
 		hunter.anim.SendMessage("Footstep");
 		scientist.SendMessage("DoFootStepSound");
 		scientist.SendMessage("DoBoneShake");
-		zombie.SendMessage("PostAttackSound");
+		zombie.anim.SendMessage("PostAttackSound");
 		Assert.True(Heard(zombie, "zombieStep") && Heard(guard, "guardStep") && Heard(hunter, "hunterStep") && Heard(scientist, "scientistStep"));
 		Assert.True(Heard(scientist, "boneShake") && Heard(zombie, "postAttackMoan"));
 	}
