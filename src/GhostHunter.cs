@@ -158,8 +158,7 @@ public class GhostHunter : MonoBehaviour {
 					curWaypoint= 0;
 					break;
 				case WaypointMode.PINGPONG:
-					// Needs at least two waypoints; with one this gives -1 and the reverse check
-					// then jumps to index 1.
+					// With one waypoint this gives -1 and the reverse check then goes back to index 0.
 					curWaypoint = waypoints.Length-2;
 					pingPongReverse = true;
 					break;
@@ -169,7 +168,7 @@ public class GhostHunter : MonoBehaviour {
 		if (curWaypoint == -1 && pingPongReverse)
 		{
 			pingPongReverse = false;
-			curWaypoint = 1;
+			curWaypoint = Mathf.Min(1, waypoints.Length-1);
 		}
 
 		agent.SetDestination(waypoints[curWaypoint]);
@@ -357,9 +356,9 @@ public class GhostHunter : MonoBehaviour {
 
 		PlayGunshotSound();
 
-		// Checked before damage is applied: the shot that brings the ghost from 1 HP stops this
-		// guard shooting for good.
-		if (ghost.GetHP() == 1)
+		// Checked before damage is applied: the shot that kills the ghost stops this guard
+		// shooting for good.
+		if (ghost.GetHP() <= 10)
 		{
 			anim.SetBool("Shooting", false);
 			stopShooting = true;
@@ -400,7 +399,8 @@ public class GhostHunter : MonoBehaviour {
 	public void Die ()
 	{
 		hp = 0;
-		audio.PlayOneShot(deathSound);
+		// Played at this spot, not through this object's audio, which is destroyed below.
+		AudioSource.PlayClipAtPoint(deathSound, transform.position);
 
 		Instantiate(guardGibs, transform.position, Quaternion.identity);
 

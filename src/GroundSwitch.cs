@@ -97,17 +97,18 @@ public class GroundSwitch : MonoBehaviour {
 			{
 				target.SendMessage("SwitchOn");
 			}
-			activated = true;
+		}
+		activated = true;
 
-			if (oneTimeActivation)
-			{
-				oneTimeActivated = true;
-			}
+		// Latches only once the targets have been switched on.
+		if (oneTimeActivation && CheckIfAllLinkedAreActive())
+		{
+			oneTimeActivated = true;
+		}
 
-			foreach (Renderer r in rend)
-			{
-				r.material.mainTexture = activatedTexture;
-			}
+		foreach (Renderer r in rend)
+		{
+			r.material.mainTexture = activatedTexture;
 		}
 	}
 

@@ -144,7 +144,7 @@ public class Guard : MonoBehaviour {
 		}
 		
 		// PINGPONG turns back at the end; e.g. with 4 waypoints it goes 0,1,2,3,2,1,0,1. With a
-		// single waypoint, PINGPONG sets the index to -1 and then back to 1.
+		// single waypoint, PINGPONG sets the index to -1 and then back to 0.
 		if (curWaypoint == waypoints.Length)
 		{
 			switch (waypointMode)
@@ -163,7 +163,7 @@ public class Guard : MonoBehaviour {
 		if (curWaypoint == -1 && pingPongReverse)
 		{
 			pingPongReverse = false;
-			curWaypoint = 1;
+			curWaypoint = Mathf.Min(1, waypoints.Length-1);
 		}
 		
 		agent.SetDestination(waypoints[curWaypoint]);

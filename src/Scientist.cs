@@ -68,6 +68,8 @@ public class Scientist : MonoBehaviour {
 		
 		StartCoroutine(CheckIfAtWaypoint());
 		StartCoroutine(CheckIfZombieInRange());
+
+		hp = maxHP;
 	}
 	
 	// Update is called once per frame
@@ -183,7 +185,7 @@ public class Scientist : MonoBehaviour {
 		if (curWaypoint == -1 && pingPongReverse)
 		{
 			pingPongReverse = false;
-			curWaypoint = 1;
+			curWaypoint = Mathf.Min(1, waypoints.Length-1);
 		}
 		
 		agent.SetDestination(waypoints[curWaypoint]);
@@ -329,13 +331,12 @@ public class Scientist : MonoBehaviour {
 		anim.SetBool("Running", true);
 		state = State.SPOOKED_RUN_AWAY;
 		
-		// Aims 2 units directly away from the ghost. y is overwritten with the scientist's height,
-		// so the vertical part of the target is off by that amount.
+		// Aims 2 units directly away from the ghost, on the scientist's level.
 		Vector3 fleeDir = transform.position - ghost.transform.position;
-		fleeDir.y = transform.position.y;
+		fleeDir.y = 0;
 		fleeDir.Normalize();
 		fleeDir *= 2;
-		fleeDir.y = transform.position.y;
+		fleeDir.y = 0;
 		
 		Debug.Log (transform.position + " " + fleeDir);
 		

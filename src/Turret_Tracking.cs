@@ -32,8 +32,8 @@ public class Turret_Tracking : MonoBehaviour {
 		// delay.
 		if (targetVisible) {
 			Vector3 targetDir = target.transform.position - transform.position;
-			// y is set to the turret height rather than zeroed, so the aim tilts with height.
-			targetDir.y = transform.position.y;
+			// Level aim: the head turns only about the vertical axis.
+			targetDir.y = 0;
 			var targetRot = Quaternion.LookRotation (targetDir, Vector3.up);
 			turret.rotation = Quaternion.RotateTowards(turret.transform.rotation, targetRot, trackingSpeed * Time.deltaTime);
 

@@ -293,8 +293,8 @@ public class ZombieMovement : MonoBehaviour
             }
 
             Instantiate(bodyParts, transform.position, Quaternion.identity);
-            GameObject splatter = Instantiate(deathPrefab, transform.position + Vector3.up/2, Quaternion.identity) as GameObject;
-            Destroy(splatter, 2);
+            Transform splatter = Instantiate(deathPrefab, transform.position + Vector3.up/2, Quaternion.identity) as Transform;
+            Destroy(splatter.gameObject, 2);
             Instantiate(bloodPool, transform.position + new Vector3(0,0.05f,0), Quaternion.Euler(new Vector3(90,0,0)));
 
             if (deathSound){

@@ -54,6 +54,15 @@ public class EnemyTests : Host
 	}
 
 	[Fact]
+	public void APingPongGuardWithOneWaypointStaysOnIt()
+	{
+		Vector3 point = new Vector3(10, 0, 0);
+		Play(() => Level.Guard(point, point).waypointMode = Guard.WaypointMode.PINGPONG);
+		Engine.Run(2);
+		Near(point, Object.FindObjectOfType<Guard>().transform.position);
+	}
+
+	[Fact]
 	public void AGuardSeesNoOneThroughAWallAndGivesUpAfterTwoSecondsWithoutAClearShot()
 	{
 		Guard guard = null;

@@ -192,6 +192,27 @@ public class MachineryTests : Host
 	}
 
 	[Fact]
+	public void AOneTimeSwitchPressedTooEarlyFiresOnceItsLinkedSwitchWithNoTargetsIsOn()
+	{
+		GroundSwitch plate = null, linked = null;
+		Door door = null;
+		Transform crate = null;
+		Play(() =>
+		{
+			crate = Crate((door = Level.Door(Away)).gameObject);
+			plate = Object.FindObjectOfType<GroundSwitch>();
+			plate.oneTimeActivation = true;
+			plate.linkedActivators = new[] { (linked = Level.Switch(Way * 1.5f, 0)).transform };
+		});
+		crate.position = Away * 2;
+		Move("Zombie", 1, 0, 0.3f);
+		Assert.True(linked.GetActivated());
+		crate.position = plate.transform.position;
+		Engine.Run(0.1f);
+		Assert.True(door.GetComponent<Animation>().IsPlaying("doorOpen"));
+	}
+
+	[Fact]
 	public void J19_GroundSwitch()
 	{
 		GroundSwitch plate = null;

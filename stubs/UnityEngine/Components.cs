@@ -96,6 +96,15 @@ namespace UnityEngine
 			played.Add(clip);
 		}
 
+		// A new object at the point plays the clip and is removed after a blank clip's length, 1 s.
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+		{
+			GameObject player = new GameObject("One shot audio");
+			player.transform.position = position;
+			player.AddComponent<AudioSource>().PlayOneShot(clip);
+			Destroy(player, 1);
+		}
+
 		internal override void OnClone()
 		{
 			played = new List<AudioClip>();

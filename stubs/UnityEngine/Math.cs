@@ -273,6 +273,11 @@ namespace UnityEngine
 		{
 			return value < min ? min : value > max ? max : value;
 		}
+
+		public static int Min(int a, int b)
+		{
+			return a < b ? a : b;
+		}
 	}
 
 	public static class Random
