@@ -84,8 +84,8 @@ public class GhostHunter : MonoBehaviour {
 		agent.SetDestination(waypoints[0]);
 
 		StartCoroutine(CheckIfAtWaypoint());
-		StartCoroutine(CheckIfZombieInRange());
-		StartCoroutine(CheckIfCanAttackZombie());
+		StartCoroutine(CheckIfGhostInRange());
+		StartCoroutine(CheckIfCanAttackGhost());
 
 		hp = maxHP;
 		HideMuzzleFlash();
@@ -103,7 +103,7 @@ public class GhostHunter : MonoBehaviour {
 				anim.SetFloat("WalkSpeed", agent.velocity.magnitude);
 				break;
 			case State.ATTACKGHOST:
-				TurnToFaceZombie();
+				TurnToFaceGhost();
 				// Clamped at zero so a long gap without shooting never builds up a negative
 				// cooldown.
 				shotTimer-=Time.deltaTime;
@@ -181,7 +181,7 @@ public class GhostHunter : MonoBehaviour {
 
 	IEnumerator CheckIfAtWaypoint ()
 	{
-		while (1==1)
+		while (true)
 		{
 			// Arrival radius is 0.5 units, checked every half second, so fast agents may pass a
 			// waypoint between checks.
@@ -207,9 +207,9 @@ public class GhostHunter : MonoBehaviour {
 		LoseHP(100);
 	}
 
-	IEnumerator CheckIfZombieInRange ()
+	IEnumerator CheckIfGhostInRange ()
 	{
-		while (1==1)
+		while (true)
 		{
 			if (state == State.PATROLLING && Vector3.Distance(transform.position,ghost.transform.position) <= alertRange)
 			{
@@ -225,7 +225,7 @@ public class GhostHunter : MonoBehaviour {
 
 					if (hit.transform.GetComponent<GhostHunter>())
 					{
-						BeginAttackingZombie();
+						BeginAttackingGhost();
 					}
 				}
 			}
@@ -234,15 +234,15 @@ public class GhostHunter : MonoBehaviour {
 		}
 	}
 
-	void BeginAttackingZombie ()
+	void BeginAttackingGhost ()
 	{
 		state = State.ATTACKGHOST;
 		agent.Stop();
 	}
 
-	IEnumerator CheckIfCanAttackZombie ()
+	IEnumerator CheckIfCanAttackGhost ()
 	{
-		while (1==1)
+		while (true)
 		{
 			if (state == State.ATTACKGHOST)
 			{
@@ -257,7 +257,7 @@ public class GhostHunter : MonoBehaviour {
 					// horizontal plane.
 					if (angle < 90)
 					{
-						TryToShootZombie();
+						TryToShootGhost();
 					}
 				}
 				else
@@ -283,7 +283,7 @@ public class GhostHunter : MonoBehaviour {
 		}
 	}
 
-	void TurnToFaceZombie ()
+	void TurnToFaceGhost ()
 	{
 		Vector3 ghostPosition = new Vector3(ghost.transform.position.x, transform.position.y, ghost.transform.position.z);
 		Quaternion rotation = Quaternion.LookRotation(ghostPosition - transform.position);
@@ -299,7 +299,7 @@ public class GhostHunter : MonoBehaviour {
 		agent.SetDestination(waypoints[curWaypoint]);	
 	}
 
-	void TryToShootZombie ()
+	void TryToShootGhost ()
 	{
 		if (stopShooting)
 		{
@@ -314,14 +314,14 @@ public class GhostHunter : MonoBehaviour {
 			{
 				if (hit.transform.GetComponent<GhostHunter>())
 				{
-					ShootZombie();
+					ShootGhost();
 					returnToPatrolAfterNoSightTimer = 0;
 				}
 			}			
 		}
 	}
 
-	void ShootZombie ()
+	void ShootGhost ()
 	{
 		// Reading the animator flag keeps repeated calls from restarting the shooting animation
 		// mid-shot.
