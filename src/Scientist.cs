@@ -67,7 +67,7 @@ public class Scientist : MonoBehaviour {
 		agent.SetDestination(waypoints[0]);
 		
 		StartCoroutine(CheckIfAtWaypoint());
-		StartCoroutine(CheckIfZombieInRange());
+		StartCoroutine(CheckIfGhostInRange());
 
 		hp = maxHP;
 	}
@@ -220,7 +220,7 @@ public class Scientist : MonoBehaviour {
 		LoseHP (100);
 	}
 
-	IEnumerator CheckIfZombieInRange ()
+	IEnumerator CheckIfGhostInRange ()
 	{
 		while (true)
 		{
