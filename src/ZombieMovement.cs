@@ -309,8 +309,8 @@ public class ZombieMovement : MonoBehaviour
     public void DoFootstepSound(){
         // The int overload of Random.Range excludes the upper bound, so the index is always valid.
         // At least one clip is required.
-        int perp = UnityEngine.Random.Range(0, footstepSounds.Length);
-        audio.PlayOneShot(footstepSounds[perp]);
+        int rand = UnityEngine.Random.Range(0, footstepSounds.Length);
+        audio.PlayOneShot(footstepSounds[rand]);
     }
 
     public void DoWinAnimation() {
