@@ -66,16 +66,16 @@ public class GameController : MonoBehaviour
 		if ( PlayerPrefs.GetString( "LevelName" ) == Application.loadedLevelName )
 		{
 			completionTime = PlayerPrefs.GetFloat( "Time" );
-			Vector3 tempVec;
-			tempVec.x = PlayerPrefs.GetFloat( "GhostX" );
-			tempVec.y = PlayerPrefs.GetFloat( "GhostY" );
-			tempVec.z = PlayerPrefs.GetFloat( "GhostZ" );
-			Vector3 tempVec2;
-			tempVec2.x = PlayerPrefs.GetFloat( "ZombieX" );
-			tempVec2.y = PlayerPrefs.GetFloat( "ZombieY" );
-			tempVec2.z = PlayerPrefs.GetFloat( "ZombieZ" );
-			ghost.transform.position = tempVec;
-			zombie.transform.position = tempVec2;
+			Vector3 ghostPosition;
+			ghostPosition.x = PlayerPrefs.GetFloat( "GhostX" );
+			ghostPosition.y = PlayerPrefs.GetFloat( "GhostY" );
+			ghostPosition.z = PlayerPrefs.GetFloat( "GhostZ" );
+			Vector3 zombiePosition;
+			zombiePosition.x = PlayerPrefs.GetFloat( "ZombieX" );
+			zombiePosition.y = PlayerPrefs.GetFloat( "ZombieY" );
+			zombiePosition.z = PlayerPrefs.GetFloat( "ZombieZ" );
+			ghost.transform.position = ghostPosition;
+			zombie.transform.position = zombiePosition;
 			// The checkpoint is found by its saved object name, so renaming it in the scene stops
 			// it being restored.
 			GameObject.Find ( PlayerPrefs.GetString( "CheckpointName" )).GetComponent< Checkpoint >().SetActivated();
