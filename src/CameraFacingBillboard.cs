@@ -8,7 +8,7 @@ public class CameraFacingBillboard : MonoBehaviour
 	//at start the gameobject gets the Camera, so you dont have to define it in the inspector
 	void Start () 
 	{
-		m_Camera = Camera.main.camera;
+		m_Camera = Camera.main;
 	}
 	
 	
